@@ -29,7 +29,7 @@ namespace IPHelperNET
                 uint zone = 0;
                 uint length = 0;
                 StringBuilder sb = new StringBuilder(256);
-                length = (uint)sb.Length;
+                length = (uint)sb.Capacity;
 
                 long ret = GetAdapterAddress(isIPv6, ifType, ref zone, sb, ref length);
                 // The native return value is treated as 32 bits, so only the low 32 bits decide
@@ -77,7 +77,7 @@ namespace IPHelperNET
             {
                 uint length = 0;
                 StringBuilder sb = new StringBuilder(256);
-                length = (uint)sb.Length;
+                length = (uint)sb.Capacity;
 
                 // The zone id is written straight into the caller's variable, so it may be changed
                 // even when this method returns null.
